@@ -1,0 +1,5 @@
+namespace Com.Bc.Lib {
+    public enum EnumTemplate {
+        TEMPLAGE_0,
+    };
+}

@@ -1,0 +1,10 @@
+namespace Com.Bc.Lib
+{
+    class Etc
+    {
+        public Etc()
+        {
+        }
+
+    }
+}

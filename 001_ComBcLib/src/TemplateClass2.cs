@@ -1,0 +1,9 @@
+namespace Com.Bc.Lib
+{
+    class TemplateClass2
+    {
+        public TemplateClass2()
+        {
+        }
+    }
+}

@@ -1,0 +1,125 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace ScreenCaptureLib
+{
+    public static class ScrCapFF
+    {
+        public static event EventHandler OnClose = null;
+        public static event EventHandler<DataReceivedEventArgs> OnError = null;
+        public static string FFMPEG
+        {
+            get
+            {
+                return mFFmpeg;
+            }
+
+            set
+            {
+                if (File.Exists(value))
+                {
+                    mFFmpeg = value;
+                }
+                else
+                {
+                    throw new FileNotFoundException();
+                }
+            }
+        }
+
+        public static bool Start(string fname,
+            string c = "xvid", int f = 0, int b = 0, int t = 0, int x = 0, int y = 0, int w = 0, int h = 0, int dw = 0, int dh = 0)
+        {
+            Stop();
+            if (string.IsNullOrEmpty(fname))
+            {
+                return false;
+            }
+            string arg = @"-v error -y -f dshow -i video=screen-capture-recorder";
+            string f1 = "";
+            string b1 = "";
+            string t1 = "";
+            string vprop = "";
+            string crop = "";
+            string scale = "";
+            if (c == "xvid" || c == "x264")
+            {
+                vprop = string.Format(" -vcodec lib{0}", c);
+            }
+            if (f > 0 && f <= 30)
+            {
+                f1 = string.Format(" -r {0}", f);//0～30
+            }
+            if (b > 0)
+            {
+                b1 = string.Format(" -b {0}k", b);
+            }
+            if (t > 0)
+            {
+                t1 = string.Format(" -t {0}", t);
+            }
+            if (w > 0 && h > 0)
+            {
+                crop = string.Format(" -vf crop={0}:{1}:{2}:{3}", w, h, x, y);
+            }
+            if (dw > 0 && dh > 0)
+            {
+                scale = string.Format(" -s {0}x{1}", dw, dh);
+            }
+            arg = arg + crop + f1 + b1 + t1 + scale + vprop + ' ' + "\"" + fname.Replace("\"", "\\\"") + "\"";
+            mProc = new Process();
+            mProc.StartInfo.FileName = mFFmpeg;
+            mProc.StartInfo.Arguments = arg;
+            mProc.StartInfo.UseShellExecute = false;
+            mProc.StartInfo.CreateNoWindow = true;
+            mProc.StartInfo.RedirectStandardInput = true;
+            mProc.StartInfo.RedirectStandardError = true;
+            mProc.StartInfo.RedirectStandardOutput = false;
+            if (mProc.Start() == false)
+            {
+                return false;
+            }
+            mProc.ErrorDataReceived += new DataReceivedEventHandler(OnErrorDataReceived);
+            mProc.BeginErrorReadLine();
+            return true;
+        }
+        public static void Stop()
+        {
+            if (mProc != null)
+            {
+                if (!mProc.HasExited)
+                {
+                    mProc.StandardInput.WriteLine("q");
+                    mProc.WaitForExit(3000);
+                }
+                mProc.Close();
+                mProc = null;
+            }
+        }
+        private static void OnErrorDataReceived(object sender, DataReceivedEventArgs e)
+        {
+            if (e.Data != null)
+            {
+                if (e.Data.Contains("frame dropped"))
+                {
+                    return;
+                }
+                if (e.Data.Contains("Last message repeated"))
+                {
+                    return;
+                }
+            }
+            if (e.Data != null && OnError != null)
+            {
+                OnError(null, e);
+            }
+            else if (e.Data == null && OnClose != null)
+            {
+                OnClose(null, null);
+            }
+        }
+        private static string mFFmpeg = @"ffmpeg";
+        private static Process mProc = null;
+    }
+}
