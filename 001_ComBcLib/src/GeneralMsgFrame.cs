@@ -5,10 +5,7 @@ using System.Xml.Serialization;
 
 
 using Com.Bc.Lib.Ing;
-using Com.Bc.Lib.Data.ViolationDetector;
-using Com.Bc.Lib.Esr.Msg;
 using Com.Bc.Lib.Xml;
-using Com.Bc.Lib.Extended;
 using Com.Bc.Lib.ExtendedMethod;
 
 

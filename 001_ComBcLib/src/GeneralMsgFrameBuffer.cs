@@ -1,6 +1,5 @@
 using System;
 
-using Com.Bc.Lib.Extended;
 
 namespace Com.Bc.Lib
 {

@@ -8,10 +8,8 @@ using System.Net.Sockets;
 using System.Collections;
 using System.Threading;
 
-using Com.Bc.Lib.Log;
 
 using Com.Bc.Lib.Ing;
-using Com.Bc.Lib.Extended;
 
 // SocketThread 객체가 Thread 인 관계로 Net의 Socket 형에 따라 다른 SocketThread를 정의 해함
 // 새로 정의되는 모든 소켓은 여기서 파생이 되고 Select() 메쏘드로 Thread 상에서 관리 되어야 한다.
@@ -42,6 +40,11 @@ namespace Com.Bc.Lib
             public bool IsCreated { get { return m_BoolCreated; } }
 
             public NetSocket(AddressFamily addressFamily, SocketType socketType, ProtocolType protocolType) : base(addressFamily, socketType, protocolType)
+            {
+                m_BoolCreated = true;
+            }
+
+            public NetSocket(SocketInformation socketInformation) : base(socketInformation)
             {
                 m_BoolCreated = true;
             }
@@ -138,13 +141,10 @@ namespace Com.Bc.Lib
             {
                 Socket sock = base.Accept();
 
-                NetSocket remoteSocket = null;
+                // 받은 연결을 socketType(NetSocket 파생, SocketInformation 생성자)의 객체로 옮긴다.
+                Object obj = Activator.CreateInstance(socketType, sock.DuplicateAndClose(System.Diagnostics.Process.GetCurrentProcess().Id));
 
-                Object obj = Activator.CreateInstance(socketType);
-
-                sock = base.Accept();
-
-                obj = System.Convert.ChangeType(sock, socketType);
+                NetSocket remoteSocket = (NetSocket)obj;
 
                 remoteSocket.m_NetSocketKind = EnumNetSocketKind.SERVER;
 

@@ -1,0 +1,96 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Com.Bc.Lib.Ing;
+using Com.Bc.Lib.Network;
+using Xunit;
+
+namespace ScreenRecord.Tests
+{
+    public class TestNetSocket : NetSocket
+    {
+        public static TestNetSocket g_Accepted;
+        public static string g_Received;
+        public static ManualResetEvent g_Done = new ManualResetEvent(false);
+
+        public TestNetSocket() : base(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp) { }
+        public TestNetSocket(SocketInformation info) : base(info) { }
+
+        public override void OnAccept()
+        {
+            g_Accepted = (TestNetSocket)Accept(typeof(TestNetSocket));
+        }
+
+        public override void OnReceive()
+        {
+            byte[] buf = new byte[100];
+            int n = Receive(buf);
+            g_Received = Encoding.UTF8.GetString(buf, 0, n);
+            g_Done.Set();
+        }
+    }
+
+    public class NetTest
+    {
+        [Fact]
+        public void NetAsyncSocketCarriesBytesToTheAcceptedSocket()
+        {
+            NetAsyncSocket listener = new NetAsyncSocket();
+            NetAsyncSocket accepted = new NetAsyncSocket();
+            string received = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+            accepted.ExecuteEventHandler = true;
+            accepted.OnReceiveEventHandler += (s, e) =>
+            {
+                byte[] buf = new byte[100];
+                int n = accepted.Receive(buf);
+                received = Encoding.UTF8.GetString(buf, 0, n);
+                done.Set();
+            };
+            listener.ExecuteEventHandler = true;
+            listener.OnAccptEventHandler += (s, e) => accepted.SetAcceptSocket(e.AcceptSocket, listener);
+
+            Assert.True(listener.Create(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp));
+            Assert.True(listener.Listen(5, new IPEndPoint(IPAddress.Loopback, 0)));
+            int port = ((IPEndPoint)listener.Socket.LocalEndPoint).Port;
+
+            NetAsyncSocket client = new NetAsyncSocket();
+            Assert.False(client.Connect(IPAddress.Loopback, port));
+            client.Create(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            Assert.True(client.Connect(IPAddress.Loopback, port));
+            Assert.Equal(5, client.Send(Encoding.UTF8.GetBytes("hello")));
+
+            Assert.True(done.WaitOne(5000));
+            Assert.Equal("hello", received);
+            Assert.Single(listener.m_ServerSocketList);
+            accepted.Close();
+            Assert.Empty(listener.m_ServerSocketList);
+            client.Dispose();
+            listener.Dispose();
+        }
+
+        [Fact]
+        public void NetSocketAcceptsAndReceivesThroughTheSelectThread()
+        {
+            NetSocket.Init(10000);
+            TestNetSocket listener = new TestNetSocket();
+            listener.Listen(5, new IPEndPoint(IPAddress.Loopback, 0));
+            TestNetSocket client = new TestNetSocket();
+            client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndPoint).Port);
+            Assert.Equal(EnumNetSocketKind.CLIENT, client.m_NetSocketKind);
+            client.Send(Encoding.UTF8.GetBytes("hello"));
+
+            Assert.True(TestNetSocket.g_Done.WaitOne(5000));
+            Assert.Equal("hello", TestNetSocket.g_Received);
+            Assert.Equal(EnumNetSocketKind.SERVER, TestNetSocket.g_Accepted.m_NetSocketKind);
+            Assert.Equal(NetSocket.g_NetSocketReceiveTimeout, TestNetSocket.g_Accepted.ReceiveTimeout);
+
+            TestNetSocket.g_Accepted.Close();
+            client.Close();
+            listener.Close();
+            Assert.Empty(NetSocket.g_SelectReadList);
+            NetSocket.Release();
+        }
+    }
+}
