@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using ScreenCaptureLib;
 using Xunit;
 
@@ -12,6 +16,43 @@ namespace ScreenRecord.Tests
             Assert.False(ScrCapFF.Start(""));
             Assert.Throws<FileNotFoundException>(() => ScrCapFF.FFMPEG = "/no/such/ffmpeg");
             Assert.Equal("ffmpeg", ScrCapFF.FFMPEG);
+        }
+
+        static List<string> Record(string file, int w, int h)
+        {
+            List<string> errors = new List<string>();
+            ManualResetEvent closed = new ManualResetEvent(false);
+            EventHandler onClose = (s, e) => closed.Set();
+            EventHandler<DataReceivedEventArgs> onError = (s, e) => errors.Add(e.Data);
+            ScrCapFF.OnClose += onClose;
+            ScrCapFF.OnError += onError;
+            try
+            {
+                Assert.True(ScrCapFF.Start(file, "x264", 10, 0, 1, 8, 8, w, h));
+                Assert.True(closed.WaitOne(10000));
+            }
+            finally
+            {
+                ScrCapFF.OnClose -= onClose;
+                ScrCapFF.OnError -= onError;
+            }
+            return errors;
+        }
+
+        [Fact]
+        public void RecordsACropForItsTimeLimit()
+        {
+            string file = Capture.NewFile(".mp4");
+            Assert.Empty(Record(file, 320, 240));
+            Assert.Equal("h264,320,240,10/1", Capture.Probe(file));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void ReportsErrorLinesThenClose()
+        {
+            List<string> errors = Record("/no/such/dir/rec.mp4", 0, 0);
+            Assert.Contains(errors, line => line.Contains("/no/such/dir/rec.mp4"));
         }
     }
 }

@@ -373,6 +373,42 @@ namespace ScreenRecordCom
 			}
 		}
 
+		public bool InsertMdb(FileUploadThreadParam param, int uploadunit)
+		{
+			try
+			{
+				System.Data.OleDb.OleDbConnection MDBConn = new System.Data.OleDb.OleDbConnection();
+
+				System.Data.OleDb.OleDbCommand oCommand = new System.Data.OleDb.OleDbCommand();
+
+				String strConn = GetProgramFilesx86() + @"\BroadCns\ScreenRecord\Screen\SCREEN_RECORD.mdb";
+
+				MDBConn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + strConn + ";Mode=ReadWrite;";
+				MDBConn.Open();
+
+				oCommand.Connection = MDBConn;
+				oCommand.CommandText = "INSERT INTO TB_SCREEN_RECORD (HOST, USERID, PASS, [MODE], TENANT, AGENTID, AGENTDN, FILENAME, FILEPATH, DOUPLOAD, UPLOADUNIT)"
+					+ " VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, 0, ?)";
+				string[] values = { param.hostIP, param.userName, param.password, param.ftpmode, param.Tenant, param.AgentId, param.AgentDn, param.FileName, param.FilePath };
+				foreach (string value in values)
+				{
+					oCommand.Parameters.AddWithValue("?", value ?? "");
+				}
+				oCommand.Parameters.AddWithValue("?", uploadunit);
+				oCommand.ExecuteNonQuery();
+
+				oCommand.Dispose();
+
+				MDBConn.Close();
+			}
+			catch (Exception e)
+			{
+				ScreenRecCom.g_Logger.Write(new StackTrace(true).GetFrame(0), Bc.Lib.Io.EnumLogLevel.Error, string.Format("InsertMdb Exception - {0}", e.Message));
+				return false;
+			}
+			return true;
+		}
+
 		public bool DeleteMdb(int id)
 		{
 			System.Data.OleDb.OleDbConnection MDBConn = new System.Data.OleDb.OleDbConnection();

@@ -14,5 +14,8 @@ namespace Com.Bc.Lib.Io {
 		LL_RPT_3,   // debug report lower level
 		LL_RPT_4,   // debug report lower level
 		LL_RPT_5,   // debug report lower level
+		Error = LL_ERR_1,   // FileUploadThread 이 쓰는 이름
+		Debug = LL_RPT_1,
+		Verbose = LL_RPT_4,
     }
 }
