@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Com.Bc.Lib.Io;
 using ScreenRecordCom;
 using Xunit;
 
@@ -82,13 +84,34 @@ namespace ScreenRecord.Tests
             Assert.Equal("y", m_Rec.TestReadOnlyStringProperty);
         }
 
+        static string LogText()
+        {
+            // today's file: the names carry the date
+            string file = Directory.GetFiles(ScreenRecCom.g_Logger.LogFileBaseDirectory.TrimEnd('\\')).OrderBy(f => f).LastOrDefault();
+            return file == null ? "" : File.ReadAllText(file);
+        }
+
+        [Fact]
+        public void SettingsReachTheLog()
+        {
+            Assert.Equal("1.0.0.0", m_Rec.Version);
+            m_Rec.SetVoiceRecordCallId("CALL-7");
+            m_Rec.ScreenRecStart(m_File, "01012345678", "5001", "IN");
+            Assert.Contains("ANI[01012345678] DNIS[5001] DIRECTION[IN] CALLID[CALL-7]", LogText());
+
+            m_Rec.LogLevel = (int)EnumLogLevel.LL_ERR_2;
+            m_Rec.SetVoiceRecordCallId("CALL-8");
+            m_Rec.ScreenRecStart(m_File);
+            m_Rec.LogLevel = (int)Logger.DEFAULT_LOG_LEVEL_LIMIT;
+            Assert.DoesNotContain("CALL-8", LogText());
+        }
+
         [Fact]
         public void DeleteEndsTheUploadThread()
         {
-            string log = Directory.GetFiles(ScreenRecCom.g_Logger.LogFileBaseDirectory.TrimEnd('\\'))[0];
-            int stops = Regex.Matches(File.ReadAllText(log), "FileUploadThread Stop").Count;
+            int stops = Regex.Matches(LogText(), "FileUploadThread Stop").Count;
             Assert.True(m_Rec.DeleteScreenRecordCom());
-            Assert.Equal(stops + 1, Regex.Matches(File.ReadAllText(log), "FileUploadThread Stop").Count);
+            Assert.Equal(stops + 1, Regex.Matches(LogText(), "FileUploadThread Stop").Count);
         }
     }
 }

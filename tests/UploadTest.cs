@@ -85,24 +85,18 @@ namespace ScreenRecord.Tests
             return Path.Combine(m_Servers.Root, "TENANT1", "SCREEN", DateTime.Now.ToString("yyyyMMdd"), "5001", name);
         }
 
-        [Fact]
-        public void FtpUploadMovesTheFileToTheServer()
+        // HTTP goes in parts (upload unit under the file's size), from a Windows-style source as the
+        // control queues it; MONO_IOMAP=all maps the backslash
+        [Theory]
+        [InlineData("FTP", "/", 0)]
+        [InlineData("HTTP", "\\", 30000)]
+        public void UploadMovesTheFileToTheServer(string mode, string separator, int unit)
         {
-            string path = Path.Combine(m_Dir, "ftp.mp4");
+            string path = m_Dir + separator + mode + ".mp4";
             File.WriteAllBytes(path, m_Data);
-            Assert.True(m_Upload.UploadScreenFile("127.0.0.1:" + m_Servers.FtpPort, "agent", "secret", "FTP", "TENANT1", "agent01", "5001", "ftp.mp4", path, 0));
-            Assert.Equal(m_Data, File.ReadAllBytes(Arrived("ftp.mp4")));
-            Assert.False(File.Exists(path));
-        }
-
-        [Fact]
-        public void HttpUploadMovesTheFileInParts()
-        {
-            // a Windows-style source, as the control queues it; MONO_IOMAP=all maps the backslash
-            string path = m_Dir + "\\http.mp4";
-            File.WriteAllBytes(path, m_Data);
-            Assert.True(m_Upload.UploadScreenFile("127.0.0.1:" + m_Servers.HttpPort, "", "", "HTTP", "TENANT1", "agent01", "5001", "http.mp4", path, 30000));
-            Assert.Equal(m_Data, File.ReadAllBytes(Arrived("http.mp4")));
+            int port = mode == "FTP" ? m_Servers.FtpPort : m_Servers.HttpPort;
+            Assert.True(m_Upload.UploadScreenFile("127.0.0.1:" + port, "agent", "secret", mode, "TENANT1", "agent01", "5001", mode + ".mp4", path, unit));
+            Assert.Equal(m_Data, File.ReadAllBytes(Arrived(mode + ".mp4")));
             Assert.False(File.Exists(path));
         }
 
