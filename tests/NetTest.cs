@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -15,7 +16,6 @@ namespace ScreenRecord.Tests
         public static ManualResetEvent g_Done = new ManualResetEvent(false);
 
         public TestNetSocket() : base(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp) { }
-        public TestNetSocket(SocketInformation info) : base(info) { }
 
         public override void OnAccept()
         {
@@ -85,6 +85,14 @@ namespace ScreenRecord.Tests
             Assert.Equal("hello", TestNetSocket.g_Received);
             Assert.Equal(EnumNetSocketKind.SERVER, TestNetSocket.g_Accepted.m_NetSocketKind);
             Assert.Equal(NetSocket.g_NetSocketReceiveTimeout, TestNetSocket.g_Accepted.ReceiveTimeout);
+
+            // the accepted connection stays whole through a collection
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            TestNetSocket.g_Done.Reset();
+            TestNetSocket.g_Accepted.Send(Encoding.UTF8.GetBytes("back"));
+            Assert.True(TestNetSocket.g_Done.WaitOne(5000));
+            Assert.Equal("back", TestNetSocket.g_Received);
 
             TestNetSocket.g_Accepted.Close();
             client.Close();

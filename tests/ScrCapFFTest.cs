@@ -18,7 +18,7 @@ namespace ScreenRecord.Tests
             Assert.Equal("ffmpeg", ScrCapFF.FFMPEG);
         }
 
-        static List<string> Record(string file, int w, int h)
+        static List<string> Record(string file, int w, int h, int dw, int dh)
         {
             List<string> errors = new List<string>();
             ManualResetEvent closed = new ManualResetEvent(false);
@@ -28,7 +28,7 @@ namespace ScreenRecord.Tests
             ScrCapFF.OnError += onError;
             try
             {
-                Assert.True(ScrCapFF.Start(file, "x264", 10, 0, 1, 8, 8, w, h));
+                Assert.True(ScrCapFF.Start(file, "x264", 10, 0, 1, 8, 8, w, h, dw, dh));
                 Assert.True(closed.WaitOne(10000));
             }
             finally
@@ -40,18 +40,18 @@ namespace ScreenRecord.Tests
         }
 
         [Fact]
-        public void RecordsACropForItsTimeLimit()
+        public void RecordsACropAndScaleForItsTimeLimit()
         {
             string file = Capture.NewFile(".mp4");
-            Assert.Empty(Record(file, 320, 240));
-            Assert.Equal("h264,320,240,10/1", Capture.Probe(file));
+            Assert.Empty(Record(file, 320, 240, 200, 150));
+            Assert.Equal("h264,200,150,10/1", Capture.Probe(file));
             File.Delete(file);
         }
 
         [Fact]
         public void ReportsErrorLinesThenClose()
         {
-            List<string> errors = Record("/no/such/dir/rec.mp4", 0, 0);
+            List<string> errors = Record("/no/such/dir/rec.mp4", 0, 0, 0, 0);
             Assert.Contains(errors, line => line.Contains("/no/such/dir/rec.mp4"));
         }
     }

@@ -14,17 +14,20 @@ namespace ScreenRecord.Tests
     {
         public readonly string Root = Capture.NewFile("");
         public readonly int FtpPort = FreePort();
-        public readonly int HttpPort = FreePort();
+        public readonly int HttpPort;
         readonly Process m_Ftp;
         readonly Process m_Http;
 
         public UploadServers()
         {
             Directory.CreateDirectory(Root);
+            do HttpPort = FreePort(); while (HttpPort == FtpPort);
             m_Ftp = Process.Start(new ProcessStartInfo("/usr/bin/python3",
                 string.Format("-m pyftpdlib -i 127.0.0.1 -p {0} -u agent -P secret -w -d {1}", FtpPort, Root)) { UseShellExecute = false, RedirectStandardError = true });
             m_Http = Process.Start(new ProcessStartInfo("mono",
                 string.Format("{0} 127.0.0.1:{1} {2}", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FileWebServer.exe"), HttpPort, Root)) { UseShellExecute = false, RedirectStandardOutput = true });
+            m_Ftp.BeginErrorReadLine();
+            m_Http.BeginOutputReadLine();
             WaitForPort(FtpPort);
             WaitForPort(HttpPort);
         }

@@ -44,11 +44,6 @@ namespace Com.Bc.Lib
                 m_BoolCreated = true;
             }
 
-            public NetSocket(SocketInformation socketInformation) : base(socketInformation)
-            {
-                m_BoolCreated = true;
-            }
-
             ~NetSocket()
             {
             }
@@ -139,12 +134,12 @@ namespace Com.Bc.Lib
 
             public object Accept(Type socketType)
             {
-                Socket sock = base.Accept();
-
-                // 받은 연결을 socketType(NetSocket 파생, SocketInformation 생성자)의 객체로 옮긴다.
-                Object obj = Activator.CreateInstance(socketType, sock.DuplicateAndClose(System.Diagnostics.Process.GetCurrentProcess().Id));
+                Object obj = Activator.CreateInstance(socketType);
 
                 NetSocket remoteSocket = (NetSocket)obj;
+
+                // 연결을 socketType(NetSocket 파생)의 새 객체에 바로 받는다.
+                EndAccept(BeginAccept(remoteSocket, 0, null, null));
 
                 remoteSocket.m_NetSocketKind = EnumNetSocketKind.SERVER;
 
