@@ -38,7 +38,8 @@ namespace ScreenRecord.Tests
             Assert.Equal(0, m_Rec.ScreenRecStart(m_File, "01012345678", "5001", "IN"));
             Thread.Sleep(1500);
             Assert.Equal(0, m_Rec.ScreenRecStop());
-            Assert.True(m_Closed.WaitOne(5000));
+            // raised before ScreenRecStop returns
+            Assert.True(m_Closed.WaitOne(0));
             Assert.True(new FileInfo(m_File).Length > 0);
             Assert.Equal(-1, m_Rec.ScreenRecStop());
         }

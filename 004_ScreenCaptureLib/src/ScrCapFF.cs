@@ -91,7 +91,10 @@ namespace ScreenCaptureLib
                 if (!mProc.HasExited)
                 {
                     mProc.StandardInput.WriteLine("q");
-                    mProc.WaitForExit(3000);
+                    if (mProc.WaitForExit(3000))
+                    {
+                        mProc.WaitForExit(); // stderr 의 비동기 읽기(OnClose)가 끝날 때까지
+                    }
                 }
                 mProc.Close();
                 mProc = null;
