@@ -13,6 +13,7 @@ namespace ScreenRecord.Tests
     {
         public static TestNetSocket g_Accepted;
         public static string g_Received;
+        public static TestNetSocket g_Receiver;
         public static ManualResetEvent g_Done = new ManualResetEvent(false);
 
         public TestNetSocket() : base(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp) { }
@@ -27,6 +28,7 @@ namespace ScreenRecord.Tests
             byte[] buf = new byte[100];
             int n = Receive(buf);
             g_Received = Encoding.UTF8.GetString(buf, 0, n);
+            g_Receiver = this;
             g_Done.Set();
         }
     }
@@ -94,11 +96,26 @@ namespace ScreenRecord.Tests
             Assert.True(TestNetSocket.g_Done.WaitOne(5000));
             Assert.Equal("back", TestNetSocket.g_Received);
 
+            // a second client on the same listener reaches its own accepted socket
+            TestNetSocket first = TestNetSocket.g_Accepted;
+            TestNetSocket.g_Done.Reset();
+            TestNetSocket second = new TestNetSocket();
+            second.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndPoint).Port);
+            second.Send(Encoding.UTF8.GetBytes("second"));
+            Assert.True(TestNetSocket.g_Done.WaitOne(5000));
+            Assert.Equal("second", TestNetSocket.g_Received);
+            Assert.NotSame(first, TestNetSocket.g_Accepted);
+            Assert.Same(TestNetSocket.g_Accepted, TestNetSocket.g_Receiver);
+
+            first.Close();
             TestNetSocket.g_Accepted.Close();
+            second.Close();
             client.Close();
             listener.Close();
             Assert.Empty(NetSocket.g_SelectReadList);
-            NetSocket.Release();
+            Thread release = new Thread(NetSocket.Release);
+            release.Start();
+            Assert.True(release.Join(5000));
         }
     }
 }

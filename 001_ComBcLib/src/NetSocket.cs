@@ -139,7 +139,12 @@ namespace Com.Bc.Lib
                 NetSocket remoteSocket = (NetSocket)obj;
 
                 // 연결을 socketType(NetSocket 파생)의 새 객체에 바로 받는다.
-                EndAccept(BeginAccept(remoteSocket, 0, null, null));
+                SocketAsyncEventArgs args = new SocketAsyncEventArgs();
+                ManualResetEvent completed = new ManualResetEvent(false);
+                args.AcceptSocket = remoteSocket;
+                args.Completed += (sender, e) => completed.Set();
+                if (AcceptAsync(args)) completed.WaitOne();
+                if (args.SocketError != SocketError.Success) throw new SocketException((int)args.SocketError);
 
                 remoteSocket.m_NetSocketKind = EnumNetSocketKind.SERVER;
 
