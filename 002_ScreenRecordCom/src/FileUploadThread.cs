@@ -297,25 +297,17 @@ namespace ScreenRecordCom
 			return Environment.GetEnvironmentVariable("ProgramFiles");
 		}
 
-		private System.Data.OleDb.OleDbConnection OpenMdb()
-		{
-			System.Data.OleDb.OleDbConnection MDBConn = new System.Data.OleDb.OleDbConnection();
-
-			String strConn = GetProgramFilesx86() + @"\BroadCns\ScreenRecord\Screen\SCREEN_RECORD.mdb";
-
-			MDBConn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + strConn + ";Mode=ReadWrite;";
-			MDBConn.Open();
-
-			return MDBConn;
-		}
-
 		public void SelectUploadScreenFileFromMdb()
 		{
 			try
 			{
-				System.Data.OleDb.OleDbConnection MDBConn = OpenMdb();
+				System.Data.OleDb.OleDbConnection MDBConn = new System.Data.OleDb.OleDbConnection();
 
 				System.Data.OleDb.OleDbCommand oCommand = new System.Data.OleDb.OleDbCommand();
+				String strConn = GetProgramFilesx86() + @"\BroadCns\ScreenRecord\Screen\SCREEN_RECORD.mdb";
+
+				MDBConn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + strConn + ";Mode=ReadWrite;";
+				MDBConn.Open();
 
 				String strQry = string.Format("SELECT TOP 1 * FROM TB_SCREEN_RECORD WHERE DOUPLOAD = 0 ORDER BY ID");
 
@@ -385,9 +377,14 @@ namespace ScreenRecordCom
 		{
 			try
 			{
-				System.Data.OleDb.OleDbConnection MDBConn = OpenMdb();
+				System.Data.OleDb.OleDbConnection MDBConn = new System.Data.OleDb.OleDbConnection();
 
 				System.Data.OleDb.OleDbCommand oCommand = new System.Data.OleDb.OleDbCommand();
+
+				String strConn = GetProgramFilesx86() + @"\BroadCns\ScreenRecord\Screen\SCREEN_RECORD.mdb";
+
+				MDBConn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + strConn + ";Mode=ReadWrite;";
+				MDBConn.Open();
 
 				oCommand.Connection = MDBConn;
 				oCommand.CommandText = "INSERT INTO TB_SCREEN_RECORD (HOST, USERID, PASS, [MODE], TENANT, AGENTID, AGENTDN, FILENAME, FILEPATH, DOUPLOAD, UPLOADUNIT)"
@@ -414,11 +411,16 @@ namespace ScreenRecordCom
 
 		public bool DeleteMdb(int id)
 		{
+			System.Data.OleDb.OleDbConnection MDBConn = new System.Data.OleDb.OleDbConnection();
+
 			System.Data.OleDb.OleDbCommand oCommand = new System.Data.OleDb.OleDbCommand();
 
 			try
 			{
-				System.Data.OleDb.OleDbConnection MDBConn = OpenMdb();
+				String strConn = GetProgramFilesx86() + @"\BroadCns\ScreenRecord\Screen\SCREEN_RECORD.mdb";
+
+				MDBConn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + strConn + ";Mode=ReadWrite;";
+				MDBConn.Open();
 
 				oCommand.Connection = MDBConn;
 				String strQry = "DELETE FROM TB_SCREEN_RECORD WHERE ID = " + id;
@@ -439,11 +441,16 @@ namespace ScreenRecordCom
 
 		public bool UpdateMdb(int id, int doupload)
 		{
+			System.Data.OleDb.OleDbConnection MDBConn = new System.Data.OleDb.OleDbConnection();
+
 			System.Data.OleDb.OleDbCommand oCommand = new System.Data.OleDb.OleDbCommand();
 			
 			try
 			{
-				System.Data.OleDb.OleDbConnection MDBConn = OpenMdb();
+				String strConn = GetProgramFilesx86() + @"\BroadCns\ScreenRecord\Screen\SCREEN_RECORD.mdb";
+
+				MDBConn.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + strConn + ";Mode=ReadWrite;";
+				MDBConn.Open();
 
 				oCommand.Connection = MDBConn;
 				
