@@ -30,6 +30,7 @@ namespace ScreenRecord.Tests
             {
                 Assert.True(ScrCapFF.Start(file, "x264", 10, 0, 1, 8, 8, w, h, dw, dh));
                 Assert.True(closed.WaitOne(10000));
+                Capture.WaitUntilReaped();
             }
             finally
             {

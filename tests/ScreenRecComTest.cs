@@ -62,6 +62,7 @@ namespace ScreenRecord.Tests
             m_Rec.ExtraSecond = 1;
             Assert.Equal(0, m_Rec.ScreenRecStart(m_File, w: 320, h: 240, dw: 160, dh: 120));
             Assert.True(m_Closed.WaitOne(10000));
+            Capture.WaitUntilReaped();
             Assert.Equal("h264,160,120,5/1", Capture.Probe(m_File));
         }
 
