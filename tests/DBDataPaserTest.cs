@@ -2,12 +2,25 @@ using System;
 using System.Data;
 using System.IO;
 using System.IO.Compression;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using DataService.MsSqlDbServiceInterface;
 using Xunit;
 
 namespace ScreenRecord.Tests
 {
+    [Serializable]
+    public class NotADataSet : ISerializable
+    {
+        public static bool g_Created;
+
+        public NotADataSet() { }
+
+        protected NotADataSet(SerializationInfo info, StreamingContext context) { g_Created = true; }
+
+        public void GetObjectData(SerializationInfo info, StreamingContext context) { }
+    }
+
     public class DBDataPaserTest
     {
         [Theory]
@@ -51,6 +64,12 @@ namespace ScreenRecord.Tests
         public void ProcessThrowsOnABadPayload()
         {
             Assert.Throws<FormatException>(() => DBDataPaser.Process("Y", "N", "not base64!"));
+
+            // a payload of another type is refused before any object of it is made
+            MemoryStream ms = new MemoryStream();
+            new BinaryFormatter().Serialize(ms, new NotADataSet());
+            Assert.Throws<SerializationException>(() => DBDataPaser.Process("N", "N", ms.ToArray()));
+            Assert.False(NotADataSet.g_Created);
         }
     }
 }

@@ -1,8 +1,11 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Data;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
+using System.Runtime.Serialization;
 
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
@@ -88,6 +91,7 @@ namespace DataService.MsSqlDbServiceInterface
                 ms.Seek(0, SeekOrigin.Begin);
                 retDs.RemotingFormat = SerializationFormat.Binary;
                 BinaryFormatter deBinary = new BinaryFormatter();
+                deBinary.Binder = new DataSetBinder();
                 retDs = (DataSet)deBinary.Deserialize(ms);
             }
             catch (Exception ex)
@@ -120,6 +124,47 @@ namespace DataService.MsSqlDbServiceInterface
         }
 
         #endregion Data Convert Section
+
+        // The payload comes from the remote data service: only the types that make up a DataSet are read.
+        private class DataSetBinder : SerializationBinder
+        {
+            private static readonly Type[] m_AllowTypes = { typeof(DataSet), typeof(DataTable), typeof(SerializationFormat), typeof(MappingType),
+                typeof(DataSetDateTime), typeof(PropertyCollection), typeof(Version), typeof(ArrayList), typeof(BitArray), typeof(Hashtable),
+                typeof(Guid), typeof(DateTimeOffset), typeof(object).Assembly.GetType("System.UnitySerializationHolder") };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type type in m_AllowTypes)
+                {
+                    if (type.FullName == typeName && type.Assembly.GetName().Name == new AssemblyName(assemblyName).Name)
+                        return (type == typeof(DataSet)) ? typeof(CheckedDataSet) : type;
+                }
+                throw new SerializationException(string.Format("Type not allowed in a DataSet payload : {0}, {1}", typeName, assemblyName));
+            }
+        }
+
+        // DataSet reads each of its tables with a BinaryFormatter of its own; those bytes pass the same binder first.
+        [Serializable]
+        private class CheckedDataSet : DataSet
+        {
+            private CheckedDataSet() { }
+
+            protected CheckedDataSet(SerializationInfo info, StreamingContext context) : base(CheckTables(info, context), context) { }
+
+            private static SerializationInfo CheckTables(SerializationInfo info, StreamingContext context)
+            {
+                foreach (SerializationEntry entry in info)
+                {
+                    if (entry.Name.StartsWith("DataSet.Tables_") && entry.Value is byte[])
+                    {
+                        BinaryFormatter deBinary = new BinaryFormatter(null, new StreamingContext(context.State, false));
+                        deBinary.Binder = new DataSetBinder();
+                        deBinary.Deserialize(new MemoryStream((byte[])entry.Value));
+                    }
+                }
+                return info;
+            }
+        }
 
     }
 }
