@@ -116,6 +116,38 @@ namespace ScreenRecord.Tests
             Thread release = new Thread(NetSocket.Release);
             release.Start();
             Assert.True(release.Join(5000));
+
+            // Init after Release starts the select thread again
+            NetSocket.Init(10000);
+            TestNetSocket.g_Done.Reset();
+            listener = new TestNetSocket();
+            listener.Listen(5, new IPEndPoint(IPAddress.Loopback, 0));
+            client = new TestNetSocket();
+            client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndPoint).Port);
+            client.Send(Encoding.UTF8.GetBytes("again"));
+            Assert.True(TestNetSocket.g_Done.WaitOne(5000));
+            Assert.Equal("again", TestNetSocket.g_Received);
+            TestNetSocket.g_Accepted.Close();
+            client.Close();
+            listener.Close();
+            release = new Thread(NetSocket.Release);
+            release.Start();
+            Assert.True(release.Join(5000));
+        }
+
+        [Fact]
+        public void NetSocketAcceptsIntoAPlainNetSocket()
+        {
+            NetSocket listener = new NetSocket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            listener.Listen(5, new IPEndPoint(IPAddress.Loopback, 0));
+            Socket client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            client.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndPoint).Port);
+            NetSocket accepted = (NetSocket)listener.Accept(typeof(NetSocket));
+            Assert.Equal(EnumNetSocketKind.SERVER, accepted.m_NetSocketKind);
+            Assert.Equal(NetSocket.g_NetSocketReceiveTimeout, accepted.ReceiveTimeout);
+            accepted.Close();
+            client.Close();
+            listener.Close();
         }
     }
 }

@@ -39,6 +39,12 @@ namespace Com.Bc.Lib
 
 				System.Reflection.FieldInfo fieldInfo = type.GetField(value.ToString());
 
+				// 조합된 flag 값이나 정의되지 않은 값은 필드가 없다.
+				if (fieldInfo == null)
+				{
+					return stringValue;
+				}
+
 				EnumStringValueAttribute[] attribs = fieldInfo.GetCustomAttributes(typeof(EnumStringValueAttribute), false) as EnumStringValueAttribute[];
 
 				if (attribs.Length > 0)

@@ -13,6 +13,7 @@ namespace Com.Bc.Lib
             {
                 OleDbConnection cnn = new OleDbConnection();
                 OleDbCommand cmm = new OleDbCommand();
+                ExcelSheetSelectForm ssf = null;
 
                 outDataSet = null;
 
@@ -24,7 +25,7 @@ namespace Com.Bc.Lib
                         return "엑셀 파일이 존재하지 않거나 또는 엑셀 시트가 존재하지 않습니다";
                     }
 
-                    ExcelSheetSelectForm ssf = new ExcelSheetSelectForm(sheetNames);
+                    ssf = new ExcelSheetSelectForm(sheetNames);
                     System.Windows.Forms.DialogResult dr = ssf.ShowDialog();
                     if (dr != System.Windows.Forms.DialogResult.OK)
                     {
@@ -78,6 +79,7 @@ namespace Com.Bc.Lib
                 }
                 finally
                 {
+                    if (ssf != null) ssf.Dispose();
                     cmm.Dispose();
                     cnn.Close();
                     cnn.Dispose();

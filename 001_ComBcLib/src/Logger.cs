@@ -39,23 +39,26 @@ namespace Com.Bc.Lib
                 get { return BoolFileOpenContinue; }
                 set
                 {
-                    if (!value)
+                    lock (WriteLock)
                     {
-                        if (Writer != null)
+                        if (!value)
                         {
-                            try
+                            if (Writer != null)
                             {
-                                Writer.Dispose();
-                                Writer.Close();
+                                try
+                                {
+                                    Writer.Dispose();
+                                    Writer.Close();
+                                }
+                                catch (Exception )
+                                {												
+                                }
+                                LogFileName = null;
+                                Writer = null;
                             }
-                            catch (Exception )
-                            {												
-                            }
-                            LogFileName = null;
-                            Writer = null;
                         }
+                        BoolFileOpenContinue = value;
                     }
-                    BoolFileOpenContinue = value;
                 }
             }
 
@@ -113,6 +116,7 @@ namespace Com.Bc.Lib
                     newFileName = string.Format("{0}{1}{2:D4}{3:D2}{4:D2}.log", LogFileBaseDirectory, FilePrefix, currentTime.Year, currentTime.Month, currentTime.Day);
                 }
 
+                StreamWriter tempWriter = null;
                 Monitor.Enter(WriteLock);
                 try
                 {
@@ -153,7 +157,7 @@ namespace Com.Bc.Lib
                         // 파일 한번 기록후 닫기 때문에 매번 Open 한다
                         try
                         {
-                            StreamWriter tempWriter = new StreamWriter(newFileName, true);
+                            tempWriter = new StreamWriter(newFileName, true);
 
                             tempStr = "";
                             foreach (object key in keys)
@@ -179,6 +183,7 @@ namespace Com.Bc.Lib
                 }
                 finally
                 {
+                    if (tempWriter != null) tempWriter.Dispose();
                     Monitor.Exit(WriteLock);
                 }
 
@@ -204,6 +209,7 @@ namespace Com.Bc.Lib
                     newFileName = string.Format("{0}{1}{2:D4}{3:D2}{4:D2}.log", LogFileBaseDirectory, FilePrefix, currentTime.Year, currentTime.Month, currentTime.Day);
                 }
 
+                StreamWriter tempWriter = null;
                 Monitor.Enter(WriteLock);
                 try
                 {
@@ -264,7 +270,7 @@ namespace Com.Bc.Lib
                         // 파일 한번 기록후 닫기 때문에 매번 Open 한다
                         try
                         {
-                            StreamWriter tempWriter = new StreamWriter(newFileName, true);
+                            tempWriter = new StreamWriter(newFileName, true);
 
                             tempStr = "";
                             foreach (object key in keys)
@@ -307,6 +313,7 @@ namespace Com.Bc.Lib
                 }
                 finally
                 {
+                    if (tempWriter != null) tempWriter.Dispose();
                     Monitor.Exit(WriteLock);
                 }
 

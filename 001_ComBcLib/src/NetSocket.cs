@@ -74,6 +74,8 @@ namespace Com.Bc.Lib
             public static void Release()
             {
                 g_SockThread.ThreadStop();
+
+                g_BoolSocketInit = false;
             } // Release
 
             public static void AddSocketIntoSelectReadList(NetSocket Socket)
@@ -134,7 +136,9 @@ namespace Com.Bc.Lib
 
             public object Accept(Type socketType)
             {
-                Object obj = Activator.CreateInstance(socketType);
+                // 기본 생성자가 없는 형식(NetSocket 자체 등)은 listener 와 같은 주소/소켓/프로토콜로 만든다.
+                Object obj = (socketType.GetConstructor(Type.EmptyTypes) != null) ? Activator.CreateInstance(socketType)
+                    : Activator.CreateInstance(socketType, AddressFamily, SocketType, ProtocolType);
 
                 NetSocket remoteSocket = (NetSocket)obj;
 

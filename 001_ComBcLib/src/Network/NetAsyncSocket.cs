@@ -232,7 +232,8 @@ namespace Com.Bc.Lib.Network
                     m_SocketAsyncEvtArg = new SocketAsyncEventArgs();
                     m_SocketAsyncEvtArg.Completed += AcceptEventArg_Completed;
                 }
-                m_Socket.AcceptAsync(m_SocketAsyncEvtArg);
+                if (!m_Socket.AcceptAsync(m_SocketAsyncEvtArg))
+                    AcceptEventArg_Completed(m_Socket, m_SocketAsyncEvtArg);
             }
             catch (Exception)
             {
@@ -312,7 +313,8 @@ namespace Com.Bc.Lib.Network
                         m_ListenSocket = listenSocket;
                         m_ListenSocket.AddServerSocketList(this);
                         SetRecvSocketAsyncEvtArg();
-                        m_Socket.ReceiveAsync(m_SocketAsyncEvtArg);
+                        if (!m_Socket.ReceiveAsync(m_SocketAsyncEvtArg))
+                            IoEventArg_Completed(m_Socket, m_SocketAsyncEvtArg);
                         bIsSuccess = true;
                     }
                 }
@@ -387,7 +389,8 @@ namespace Com.Bc.Lib.Network
                 {
                     m_IsConnected = true;
                     SetRecvSocketAsyncEvtArg();
-                    m_Socket.ReceiveAsync(m_SocketAsyncEvtArg);
+                    if (!m_Socket.ReceiveAsync(m_SocketAsyncEvtArg))
+                        IoEventArg_Completed(m_Socket, m_SocketAsyncEvtArg);
                 }
             }
             catch
@@ -410,7 +413,8 @@ namespace Com.Bc.Lib.Network
                 {
                     m_IsConnected = true;
                     SetRecvSocketAsyncEvtArg();
-                    m_Socket.ReceiveAsync(m_SocketAsyncEvtArg);
+                    if (!m_Socket.ReceiveAsync(m_SocketAsyncEvtArg))
+                        IoEventArg_Completed(m_Socket, m_SocketAsyncEvtArg);
                 }
             }
             catch
@@ -433,7 +437,8 @@ namespace Com.Bc.Lib.Network
                 {
                     m_IsConnected = true;
                     SetRecvSocketAsyncEvtArg();
-                    m_Socket.ReceiveAsync(m_SocketAsyncEvtArg);
+                    if (!m_Socket.ReceiveAsync(m_SocketAsyncEvtArg))
+                        IoEventArg_Completed(m_Socket, m_SocketAsyncEvtArg);
                 }
             }
             catch
@@ -456,7 +461,8 @@ namespace Com.Bc.Lib.Network
                 {
                     m_IsConnected = true;
                     SetRecvSocketAsyncEvtArg();
-                    m_Socket.ReceiveAsync(m_SocketAsyncEvtArg);
+                    if (!m_Socket.ReceiveAsync(m_SocketAsyncEvtArg))
+                        IoEventArg_Completed(m_Socket, m_SocketAsyncEvtArg);
                 }
             }
             catch (Exception)
@@ -697,7 +703,8 @@ namespace Com.Bc.Lib.Network
                     e.AcceptSocket = null;
                     // After Close, m_Socket is null, so every attempt throws and the loop gives up
                     // after 100 tries, which ends the accept cycle.
-                    m_Socket.AcceptAsync(e);
+                    if (!m_Socket.AcceptAsync(e))
+                        AcceptEventArg_Completed(sender, e);
                     break;
                 }
                 catch
@@ -754,7 +761,8 @@ namespace Com.Bc.Lib.Network
                     {
                         // Reposts the same event args, so exactly one receive is outstanding at a
                         // time per socket.
-                        m_Socket.ReceiveAsync(e);
+                        if (!m_Socket.ReceiveAsync(e))
+                            IoEventArg_Completed(sender, e);
                     }
                     catch (SocketException exc)
                     {
