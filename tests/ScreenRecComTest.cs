@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Com.Bc.Lib.Io;
@@ -84,6 +86,13 @@ namespace ScreenRecord.Tests
             Assert.True(m_Rec.Test3(9, "y"));
             Assert.Equal(9, m_Rec.TestIntProperty);
             Assert.Equal("y", m_Rec.TestReadOnlyStringProperty);
+        }
+
+        [Fact]
+        public void EachMemberHasItsOwnDispatchId()
+        {
+            int[] ids = typeof(IScreenRecCom).GetMembers().Select(m => m.GetCustomAttribute<DispIdAttribute>()).Where(a => a != null).Select(a => a.Value).ToArray();
+            Assert.Equal(ids.Length, ids.Distinct().Count());
         }
 
         static string LogText()

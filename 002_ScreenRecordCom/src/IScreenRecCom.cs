@@ -90,7 +90,7 @@ namespace ScreenRecordCom
             set;
         }
 
-        [DispId(553779200)]
+        [DispId(285343744)]
         string TestReadOnlyStringProperty
         {
             get;
