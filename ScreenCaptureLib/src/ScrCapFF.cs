@@ -29,7 +29,7 @@ namespace ScreenCaptureLib
         }
 
         public static bool Start(string fname,
-            string c = "xvid", int f = 0, int b = 0, int t = 0, int x = 0, int y = 0, int w = 0, int h = 0, int dw = 0, int dh = 0)
+            string codec = "xvid", int fps = 0, int bitrate = 0, int timeout = 0, int x = 0, int y = 0, int w = 0, int h = 0, int dw = 0, int dh = 0)
         {
             Stop();
             if (string.IsNullOrEmpty(fname))
@@ -37,27 +37,27 @@ namespace ScreenCaptureLib
                 return false;
             }
             string arg = @"-v error -y -f dshow -i video=screen-capture-recorder";
-            string f1 = "";
-            string b1 = "";
-            string t1 = "";
+            string fpsArg = "";
+            string bitrateArg = "";
+            string timeoutArg = "";
             string vprop = "";
             string crop = "";
             string scale = "";
-            if (c == "xvid" || c == "x264")
+            if (codec == "xvid" || codec == "x264")
             {
-                vprop = string.Format(" -vcodec lib{0}", c);
+                vprop = string.Format(" -vcodec lib{0}", codec);
             }
-            if (f > 0 && f <= 30)
+            if (fps > 0 && fps <= 30)
             {
-                f1 = string.Format(" -r {0}", f);//0～30
+                fpsArg = string.Format(" -r {0}", fps);//0～30
             }
-            if (b > 0)
+            if (bitrate > 0)
             {
-                b1 = string.Format(" -b {0}k", b);
+                bitrateArg = string.Format(" -b {0}k", bitrate);
             }
-            if (t > 0)
+            if (timeout > 0)
             {
-                t1 = string.Format(" -t {0}", t);
+                timeoutArg = string.Format(" -t {0}", timeout);
             }
             if (w > 0 && h > 0)
             {
@@ -67,7 +67,7 @@ namespace ScreenCaptureLib
             {
                 scale = string.Format(" -s {0}x{1}", dw, dh);
             }
-            arg = arg + crop + f1 + b1 + t1 + scale + vprop + ' ' + "\"" + fname.Replace("\"", "\\\"") + "\"";
+            arg = arg + crop + fpsArg + bitrateArg + timeoutArg + scale + vprop + ' ' + "\"" + fname.Replace("\"", "\\\"") + "\"";
             mProc = new Process();
             mProc.StartInfo.FileName = mFFmpeg;
             mProc.StartInfo.Arguments = arg;
