@@ -55,17 +55,17 @@ namespace Com.Bc.Lib
 
             public MethodResult ExistMsg(ref int msgSize, ref int msgFrameSize)
             {
-                if (m_UsedSize <= 0) return (MethodResult)(int)EnumError.BUFFER_EMPTY;
+                if (m_UsedSize <= 0) return (int)EnumError.BUFFER_EMPTY;
                 
 
-                if (m_UsedSize < GeneralMsgFrame.MsgExtraSize) return (MethodResult)(int)EnumError.NOT_EXIST;
+                if (m_UsedSize < GeneralMsgFrame.MsgExtraSize) return (int)EnumError.NOT_EXIST;
                 
 
                 string msgHeader = ByteBuffer.GetValueString(ref m_Buffer, 0, GeneralMsgFrame.StartMsgMark.Length, ByteBuffer.EnumEncodingKind.UTF8);
 
                 if (msgHeader.CompareTo(GeneralMsgFrame.StartMsgMarkString) != 0)
                 {
-                    return (MethodResult)(int)EnumError.INVALID_START_MSG_MARK;
+                    return (int)EnumError.INVALID_START_MSG_MARK;
                 }
 
                 int dataLen = ByteBuffer.GetValueInt(ref m_Buffer, GeneralMsgFrame.StartMsgMark.Length, GeneralMsgFrame.MsgSizeFieldLength);
@@ -74,20 +74,20 @@ namespace Com.Bc.Lib
 
                 if (m_UsedSize < totalMsgLen) 
                 {
-                    return (MethodResult)(int)EnumError.NOT_EXIST;
+                    return (int)EnumError.NOT_EXIST;
                 }
                 
                 string tailMsg = ByteBuffer.GetValueString(ref m_Buffer, GeneralMsgFrame.StartMsgMark.Length + GeneralMsgFrame.MsgSizeFieldLength + dataLen, GeneralMsgFrame.EndMsgMark.Length, ByteBuffer.EnumEncodingKind.UTF8);
 
                 if (tailMsg.CompareTo(GeneralMsgFrame.EndMsgMarkString) != 0)
                 {
-                    return (MethodResult)(int)EnumError.INVALID_END_MSG_MARK;
+                    return (int)EnumError.INVALID_END_MSG_MARK;
                 }
                 
                 msgSize = dataLen;
                 msgFrameSize = totalMsgLen;
 
-                return (MethodResult)(int)EnumError.SUCCESS;
+                return (int)EnumError.SUCCESS;
             }
             /// <summary>
             /// Msg Frame 모두 전체 데이터
@@ -123,10 +123,10 @@ namespace Com.Bc.Lib
                 }
                 catch (Exception )
                 {
-                    return (MethodResult)(int)EnumError.FAIL;
+                    return (int)EnumError.FAIL;
                 }
 
-                return (MethodResult)(int)EnumError.SUCCESS;
+                return (int)EnumError.SUCCESS;
             }
 
             /// <summary>
@@ -164,10 +164,10 @@ namespace Com.Bc.Lib
                 }
                 catch (Exception )
                 {
-                    return (MethodResult)(int)EnumError.FAIL;
+                    return (int)EnumError.FAIL;
                 }
 
-                return (MethodResult)(int)EnumError.SUCCESS;
+                return (int)EnumError.SUCCESS;
             }
 
             public MethodResult RemoveOneMsg()
@@ -192,10 +192,10 @@ namespace Com.Bc.Lib
                 }
                 catch (Exception)
                 {
-                    return (MethodResult)(int)EnumError.FAIL;
+                    return (int)EnumError.FAIL;
                 }
 
-                return (MethodResult)(int)EnumError.SUCCESS;
+                return (int)EnumError.SUCCESS;
             }
 
         } // GeneralMsgFrameBuffer
