@@ -154,7 +154,7 @@ namespace Com.Bc.Lib
 
                 remoteSocket.ReceiveTimeout = g_NetSocketReceiveTimeout;
 
-                AddSocketIntoSelectReadList((NetSocket)obj);
+                AddSocketIntoSelectReadList(remoteSocket);
 
                 return obj;
             }
