@@ -96,12 +96,12 @@ namespace Com.Bc.Lib.Network
 
         public bool IsCreated
         {
-            get { return ((m_Socket != null) ? true : false); }
+            get { return m_Socket != null; }
         }
 
         public bool IsConnected
         {
-            get { return ((m_Socket != null && m_Socket.Connected) ? true : false); }
+            get { return m_Socket != null && m_Socket.Connected; }
         }
 
         public bool ExecuteEventHandler
@@ -474,7 +474,7 @@ namespace Com.Bc.Lib.Network
         
         /// <summary>
         /// Blocking read. A result of 0 or less means the peer closed and marks the socket
-        /// disconnected, so the next receive completion reports a close. SocketException code 10054
+        /// disconnected, so the next receive completion reports a close. SocketException ConnectionReset
         /// and ObjectDisposedException set the same flags, while other errors just return 0.
         /// </summary>
         public int Receive(byte[] buffer)
@@ -502,9 +502,9 @@ namespace Com.Bc.Lib.Network
             }
             catch (SocketException e)
             {
-                // Only error code 10054 marks the peer as closed; any other SocketException
+                // Only ConnectionReset marks the peer as closed; any other SocketException
                 // returns 0 and leaves the connection state unchanged.
-                if (e.NativeErrorCode == 10054)
+                if (e.NativeErrorCode == (int)SocketError.ConnectionReset)
                 {
                     m_IsConnected = false;
                     m_IsPeerClose = true;
@@ -553,7 +553,7 @@ namespace Com.Bc.Lib.Network
             }
             catch (SocketException e)
             {
-                if (e.NativeErrorCode == 10054)
+                if (e.NativeErrorCode == (int)SocketError.ConnectionReset)
                 {
                     m_IsConnected = false;
                     m_IsPeerClose = true;
@@ -766,7 +766,7 @@ namespace Com.Bc.Lib.Network
                     }
                     catch (SocketException exc)
                     {
-                        if (exc.NativeErrorCode == 10054)
+                        if (exc.NativeErrorCode == (int)SocketError.ConnectionReset)
                         {
                             m_IsConnected = false;
                             m_IsPeerClose = true;
