@@ -167,7 +167,7 @@ namespace Com.Bc.Lib {
         public static implicit operator bool(MethodMultiResult result) {
             // Lets a call stand alone in an if condition. The result is true only when ErrorCode
             // equals MethodResult.SUCCESS_CODE, regardless of the messages.
-            return result.ErrorCode == MethodResult.SUCCESS_CODE ? true : false;
+            return result.ErrorCode == MethodResult.SUCCESS_CODE;
         }
 
         /// <summary>

@@ -104,7 +104,7 @@ namespace Com.Bc.Lib
         public static implicit operator bool(MethodResult result)
         {
             // Positive warning codes also read as false, so only code 0 converts to true.
-            return result.ErrorCode == SUCCESS_CODE ? true : false;
+            return result.ErrorCode == SUCCESS_CODE;
         }
         public override string ToString()
         {
