@@ -17,7 +17,7 @@ namespace Com.Bc.Lib
             public const string DEFAULT_LOG_FILE_BASE_DIRECTORY = "../log/";
             public const string DEFAULT_LOG_FILE_PREFIX = "PROG_";
 
-            public static Logger SLogger = new Logger(EnumLogLevel.LL_NO_LOG, "c:\\temp", "PROG_", false);
+            public static Logger SLogger = new Logger(EnumLogLevel.LL_NO_LOG, "c:\\temp", DEFAULT_LOG_FILE_PREFIX, false);
 
             private bool BoolFileOpenContinue; // true 일 경우 파일을 닫기 않고 계속 기록 한다.
             private string LogFileName;
@@ -65,7 +65,7 @@ namespace Com.Bc.Lib
 
             public Logger()
             {
-                SetLogger(EnumLogLevel.LL_RPT_3, Logger.DEFAULT_LOG_FILE_BASE_DIRECTORY, Logger.DEFAULT_LOG_FILE_PREFIX, false);
+                SetLogger(Logger.DEFAULT_LOG_LEVEL_LIMIT, Logger.DEFAULT_LOG_FILE_BASE_DIRECTORY, Logger.DEFAULT_LOG_FILE_PREFIX, false);
             }
             public Logger(EnumLogLevel logLevel, string logFileBaseDirectory, string filePrefix, bool isSaveFileByHour)
             {
