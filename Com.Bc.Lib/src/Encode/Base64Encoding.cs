@@ -26,9 +26,7 @@ namespace Com.Bc.Lib.Encode {
 
 		public static String Base64Encode(string data, Encoding fromEncoder) {
 			try {
-				byte[] tmpBytes = new byte[data.Length];
-
-				tmpBytes = fromEncoder.GetBytes(data);
+				byte[] tmpBytes = fromEncoder.GetBytes(data);
 				string encodedData = Convert.ToBase64String(tmpBytes);
 				return encodedData;
 			} catch (Exception ex) {
