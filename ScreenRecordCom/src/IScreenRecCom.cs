@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 namespace ScreenRecordCom
 {
     #region ---------------------------------------------------------------------------
-    #region Interface CCustomControlEvents
+    #region Interface IScreenRecComEvent
 
     [Guid("293149e3-cf81-4a23-a29a-0d71186632cb")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
@@ -25,40 +25,40 @@ namespace ScreenRecordCom
         void OnScrCapError(object sender, System.Diagnostics.DataReceivedEventArgs e);
 
     }
-    #endregion Interface CCustomControlEvents
+    #endregion Interface IScreenRecComEvent
     #endregion ---------------------------------------------------------------------------
 
     #region ---------------------------------------------------------------------------
-    #region Delgate OnTest1Handler
+    #region Delegate OnTest1Handler
 
     [ComVisible(false)]
     public delegate void OnTest1Handler();
 
-    #endregion Delgate OnTest1Handler
+    #endregion Delegate OnTest1Handler
     #endregion ---------------------------------------------------------------------------
     #region ---------------------------------------------------------------------------
-    #region Delgate OnTest2Handler
+    #region Delegate OnTest2Handler
 
     [ComVisible(false)]
     public delegate void OnTest2Handler(int intVal, string stringVal);
 
-    #endregion Delgate OnTest2Handler
+    #endregion Delegate OnTest2Handler
     #endregion ---------------------------------------------------------------------------
     #region ---------------------------------------------------------------------------
-    #region Delgate OnScrCapCloseHandler
+    #region Delegate OnScrCapCloseHandler
 
     [ComVisible(false)]
     public delegate void OnScrCapCloseHandler(object sender, EventArgs e);
 
-    #endregion Delgate OnScrCapCloseHandler
+    #endregion Delegate OnScrCapCloseHandler
     #endregion ---------------------------------------------------------------------------
     #region ---------------------------------------------------------------------------
-    #region Delgate OnScrCapErrorHandler
+    #region Delegate OnScrCapErrorHandler
 
     [ComVisible(false)]
     public delegate void OnScrCapErrorHandler(object sender, System.Diagnostics.DataReceivedEventArgs e);
 
-    #endregion Delgate OnScrCapErrorHandler
+    #endregion Delegate OnScrCapErrorHandler
     #endregion ---------------------------------------------------------------------------
     #region ---------------------------------------------------------------------------
 
