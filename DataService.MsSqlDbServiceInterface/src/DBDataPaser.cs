@@ -36,9 +36,6 @@ namespace DataService.MsSqlDbServiceInterface
 
                     if (compress.Equals("Y"))
                     {
-                        if (!encryption.Equals("Y"))
-                            data = (byte[])data;
-
                         data = dataDB.DeCompressDataSet((byte[])data);
 
                     }
